@@ -149,6 +149,7 @@ public class BikeController : MonoBehaviour
 		// brakeOn still holds the previous step's value.
 		if (accelerate && !brakeOn && groundChecker.isOnGroundCheck())
 		{
+			accelerateOn=true;
 			callStartTimer();
 			if(backTire.GetComponent<Rigidbody2D>().angularVelocity>maxBackTireTorque){
 				backTire.GetComponent<Rigidbody2D>().AddTorque(BackTireTorqueStep);
@@ -346,11 +347,38 @@ public class BikeController : MonoBehaviour
 	}
 	
 	void playSound(){
-		
-		
-		
-		
-		
+		if(levelFinished){
+			return;
+		}
+		if(crashed){
+			if(!crashedSoundPlaying){
+				crashedSoundPlaying=true;
+				playClip(fallingSound);
+			}
+		}else if(accelerateOn){
+			if(!ridingSoundIsPlaying){
+				ridingSoundIsPlaying=true;
+				freeSpinSoundIsPlaying=false;
+				playClip(ridingSound);
+			}
+		}else if(accelerate && !groundChecker.isOnGroundCheck()){
+			if(!freeSpinSoundIsPlaying){
+				freeSpinSoundIsPlaying=true;
+				ridingSoundIsPlaying=false;
+				playClip(freeSpinSound);
+			}
+		}else if(ridingSoundIsPlaying || freeSpinSoundIsPlaying){
+			ridingSoundIsPlaying=false;
+			freeSpinSoundIsPlaying=false;
+			GetComponent<AudioSource>().Stop();
+		}
+	}
+
+	void playClip(AudioClip clip){
+		AudioSource source=GetComponent<AudioSource>();
+		source.clip=clip;
+		source.volume=SoundManager.SoundVolume;
+		source.Play();
 	}
 	
 	

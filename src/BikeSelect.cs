@@ -78,6 +78,7 @@ public class BikeSelect : MonoBehaviour
 		if(s=="2"){
 			bikeItem2.setHas ();
 			isHasBike2=true;
+			PlayerPrefs.SetInt ("bike2", 1);
 			bikeItem2.setSelected (true);
 			bikeItem1.setSelected (false);
 			bikeItem3.setSelected (false);
@@ -86,6 +87,7 @@ public class BikeSelect : MonoBehaviour
 		}else if(s=="3"){
 			bikeItem3.setHas ();
 			isHasBike3=true;
+			PlayerPrefs.SetInt ("bike3", 1);
 			bikeItem2.setSelected (false);
 			bikeItem1.setSelected (false);
 			bikeItem3.setSelected (true);

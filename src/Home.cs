@@ -14,11 +14,13 @@ public class Home : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		// Sets the button icon from the saved preference.
+		// Sets the button icon and SoundManager.SoundVolume from the saved preference.
 		if (DataManager.Instance ().getIsSoundOn ()) {
 			SoundBut.sprite=SoundOn;
+			SoundManager.SoundVolume=1;
 		} else {
 			SoundBut.sprite=SoundOff;
+			SoundManager.SoundVolume=0;
 		}
 	}
 	
