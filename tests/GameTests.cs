@@ -162,7 +162,9 @@ public class GameTests {
 		Run ("send BikeSelect bike1", "send BikeSelect back");
 		Assert.False (Active ("BikeSelect"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("selectedBike"));
-		Run ("load Home", "send BikeSelect shopClick", "frames 1", "send BikeSelect bike2");
+		Run ("load Home", "send BikeSelect shopClick", "frames 1");
+		Assert.True (Child ("bikeItem1", "gou").activeSelf);
+		Run ("send BikeSelect bike2");
 		Assert.True (Child ("bikeItem2", "gou").activeSelf);
 		Assert.False (Child ("bikeItem2", "black").activeSelf);
 		Assert.Equal (2, PlayerPrefs.GetInt ("selectedBike"));
