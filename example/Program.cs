@@ -162,6 +162,7 @@ public static class Game {
 
 	static void HomeScene () {
 		Levels levels = Add<Levels> ("Levels");
+		levels.transform.position = new Vector3 (Screen.width / 2, 0, 0);
 		levels.speed = 40;
 		levels.totalPage = pages - 1;
 		levels.bg = new[] { new Sprite { name = "levelBg" } };
