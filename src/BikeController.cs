@@ -132,7 +132,7 @@ public class BikeController : MonoBehaviour
 	{
 		if(!crashed)
 		{
-			accelerateFunction2();
+			accelerateFunction();
 			brakeFunction();
 			
 			leanBackFunction();
@@ -141,7 +141,7 @@ public class BikeController : MonoBehaviour
 	}
 	
 	
-	void accelerateFunction2()
+	void accelerateFunction()
 	{
 		
 		JointMotor2D jointMotor=pider.motor;

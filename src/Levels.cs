@@ -132,7 +132,7 @@ public class Levels : MonoBehaviour {
 	/// A release more than 10 pixels from the press counts as a swipe, and rightward goes back a
 	/// page. Swipes are ignored while sliding.
 	/// </summary>
-	void judueFinger(){
+	void judgeFinger(){
 		if(!moving){
 			if (Input.GetMouseButtonDown(0)) 
 			{
@@ -167,7 +167,7 @@ public class Levels : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		judueFinger ();
+		judgeFinger ();
 		if(moving){
 			moveEnd=false;
 			// The step is per frame, so slide time depends on frame rate. The last step is clamped
