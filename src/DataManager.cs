@@ -72,10 +72,10 @@ public class DataManager : MonoBehaviour
 
 				public void saveCostTime (int level, float time)
 				{
-						float  ohterTime = getCostTime (level);
+						float  savedTime = getCostTime (level);
 						// 0 means no time is recorded, so the first time is always stored. After
 						// that, only a shorter time replaces it.
-						if (time < ohterTime || ohterTime==0) {
+						if (time < savedTime || savedTime==0) {
 								PlayerPrefs.SetFloat ("time" + level + "level", time);
 						}
 				}
@@ -93,8 +93,8 @@ public class DataManager : MonoBehaviour
 				public bool getIsSoundOn ()
 				{
 						// Sound is on by default and stored as 1 or 0.
-						int soonon = PlayerPrefs.GetInt ("issoundon", 1);
-						if (soonon == 1) {
+						int soundOn = PlayerPrefs.GetInt ("issoundon", 1);
+						if (soundOn == 1) {
 								return true;
 						} else {
 								return false;

@@ -35,8 +35,8 @@ public class LevelItem : MonoBehaviour {
 		levelText.text = ""+num;
 		bg.sprite = sp;
 
-		int maxLevl = PlayerPrefs.GetInt (GlobalValue.levelReached,1) ;
-		if (levelNum > maxLevl) {
+		int maxLevel = PlayerPrefs.GetInt (GlobalValue.levelReached,1) ;
+		if (levelNum > maxLevel) {
 			isLock=true;
 			timeText.transform.gameObject.SetActive( false);
 			gameTimesText.transform.gameObject.SetActive( false);
@@ -51,20 +51,20 @@ public class LevelItem : MonoBehaviour {
 						
 		} 
 		// Levels below levelReached count as cleared and show the check mark and best time.
-		if (levelNum <= maxLevl - 1) {//解锁要破的关卡
+		if (levelNum <= maxLevel - 1) {//解锁要破的关卡
 			gou.SetActive(true);
 			timeText.transform.gameObject.SetActive( true);
-			float timec=DataManager.Instance ().getCostTime (levelNum);
+			float costTime=DataManager.Instance ().getCostTime (levelNum);
 
-			// timec is in seconds and is shown as minutes:seconds:hundredths, so 75.5 shows as
+			// costTime is in seconds and is shown as minutes:seconds:hundredths, so 75.5 shows as
 			// 01:15:50.
-			int t2 = (int)timec / 60;
+			int minutes = (int)costTime / 60;
 
-			int t3 = (int)timec % 60;
+			int seconds = (int)costTime % 60;
 			
-			int t4 = (int)(timec * 100) % 100;
+			int hundredths = (int)(costTime * 100) % 100;
 			
-			timeText.text = string.Format ("{0:00}:{1:00}:{2:00}", t2, t3, t4);
+			timeText.text = string.Format ("{0:00}:{1:00}:{2:00}", minutes, seconds, hundredths);
 		} 
 
 	}
