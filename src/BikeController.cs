@@ -249,8 +249,8 @@ public class BikeController : MonoBehaviour
 	/// <summary>
 	/// Called from outside; while true, FixedUpdate applies no input.
 	/// </summary>
-	public void setCrashed(bool par){
-		crashed=par;
+	public void setCrashed(bool isCrashed){
+		crashed=isCrashed;
 	}
 	
 	

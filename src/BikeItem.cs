@@ -31,11 +31,11 @@ public class BikeItem : MonoBehaviour
 						watch.SetActive(false);
 				}
 
-				public void setSelected (bool iss)
+				public void setSelected (bool isSelected)
 				{
 						// Selecting an unowned item shows nothing, but deselecting always hides
 						// gou.
-						if (iss) {
+						if (isSelected) {
 								if (isHas) {
 										gou.SetActive (true);
 								}
