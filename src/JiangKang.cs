@@ -12,7 +12,7 @@ public class JiangKang : MonoBehaviour {
 		// The title shrinks only when it is taller than the screen, down to 90% of screen height.
 		// A 1200-tall title on an 800 screen is scaled by 0.6.
 		if (size.y > Screen.height) {
-			float scaleY =(float)Screen.height/size.y*0.9f;
+			float scaleY =Screen.height/size.y*0.9f;
 			title.GetComponent<RectTransform> ().localScale=new Vector3(scaleY,scaleY,scaleY);
 				}
 
